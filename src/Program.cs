@@ -79,7 +79,7 @@ namespace AccessExport
             [Option('w', "wdata", Required = false, HelpText = "WDatabase access file path")]
             public string DataBaseFile { get; set; }
 
-            [Option('d', "export", Default = "export\\", Required = false, HelpText = "export dir")]
+            [Option('d', "export", Default = "export/", Required = false, HelpText = "export dir")]
             public string ExportDir { get; set; }
 
             [Option("filter", Default = "", Required = false, HelpText = "export form filter")]
