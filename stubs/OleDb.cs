@@ -40,7 +40,7 @@ namespace System.Data.OleDb
         public static readonly Guid Indexes = new Guid("5a3b0004-0000-4000-8000-000000000000");
     }
 
-    public class OleDbConnection : IDisposable
+    public class OleDbConnection
     {
         readonly string dataSource;
         SqliteConnection conn;
@@ -72,11 +72,6 @@ namespace System.Data.OleDb
         public void Close()
         {
             conn?.Close();
-        }
-
-        public void Dispose()
-        {
-            conn?.Dispose();
         }
 
         public OleDbCommand CreateCommand()
