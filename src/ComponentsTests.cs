@@ -108,6 +108,7 @@ namespace AccessExport
             var service = new HttpService("127.0.0.1", port.ToString());
             service.GET("/ping", context => Write(context, "pong"));
             service.POST("/echo", context => Write(context, new StreamReader(context.Request.InputStream).ReadToEnd()));
+            service.GET("/fail", context => throw new InvalidOperationException("handler failed"));
             new Thread(service.Start) { IsBackground = true }.Start();
 
             using (var client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromSeconds(10) })
@@ -128,6 +129,9 @@ namespace AccessExport
 
                 var echo = client.PostAsync("echo", new StringContent("hello")).Result;
                 Assert.That(echo.Content.ReadAsStringAsync().Result, Is.EqualTo("hello"));
+
+                Assert.That(client.GetAsync("fail").Result.StatusCode, Is.EqualTo(HttpStatusCode.InternalServerError));
+                Assert.That(client.GetAsync("ping").Result.StatusCode, Is.EqualTo(HttpStatusCode.OK));
 
                 var missing = client.GetAsync("echo").Result;
                 Assert.That(missing.StatusCode, Is.EqualTo(HttpStatusCode.NotFound));

@@ -86,6 +86,7 @@ namespace AccessExport
             }
             catch (Exception ex)
             {
+                acc.Quit(AcQuitOption.acQuitSaveNone);
                 throw new EXCanNotOpenAccess();
             }
         }
@@ -118,8 +119,7 @@ namespace AccessExport
             var windowList2 = new List<Dictionary<string, string>>();
             foreach (AccessObject item in acc.CurrentProject.AllForms)
             {
-                // Substring throws for a form name shorter than two characters.
-                if (item.FullName.Substring(0, 2) == "f_")
+                if (item.FullName.StartsWith("f_"))
                 {
                     Dictionary<string, string> row = new Dictionary<string, string>
                     {
@@ -190,7 +190,7 @@ namespace AccessExport
                     continue;
                 }
 
-                if (item.FullName.Substring(0, 2) == "f_")
+                if (item.FullName.StartsWith("f_"))
                 {
                     // Design view exposes section and control layout without running the form's
                     // data source.
@@ -278,7 +278,7 @@ namespace AccessExport
             // Adds 5 pixels of padding; for example a header of 720 twips gives 48 + 5 = 53.
             int headerHeight = header == null || header.Height == 0 ? 0 : ToPixel(header.Height) + 5;
 
-            // get form's key data import
+            // get form's key data import; a form without a row gets null for these four
             DataRow formData = adb.FindOne($"select * from t_zzw_w05_form where form_name='{SqlValue(form.Name)}'");
 
             Form frm = new Form
@@ -288,10 +288,10 @@ namespace AccessExport
                 Width = ToPixel(form.Width),
                 Height = ToPixel(detailHeight),
                 View = form.DefaultView,
-                Source = formData["query_name"].ToString(),
-                SourceTable = formData["key_table_name"].ToString(),
-                SourceField = formData["key_field_name"].ToString(),
-                FormType = formData["form_type_code"].ToString(),
+                Source = formData?["query_name"].ToString(),
+                SourceTable = formData?["key_table_name"].ToString(),
+                SourceField = formData?["key_field_name"].ToString(),
+                FormType = formData?["form_type_code"].ToString(),
                 BackGroundColor = ToRGBColor(form[AcSection.acDetail].BackColor),
             };
 

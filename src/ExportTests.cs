@@ -134,6 +134,35 @@ namespace AccessExport
         }
 
         [Test]
+        public void FormsAndSubformsWithoutMetadataAndCombosWithoutMatchingWidthsAreExported()
+        {
+            string copy = Path.Combine(dir, "gaps.mdb");
+            File.Copy(file, copy);
+            using (var db = new AccessDB(copy))
+            {
+                db.Open();
+                db.Exec("insert into MSysForms (FormName, ControlType, Name, Width, DefaultView) values ('f_gaps', 'Form', 'f_gaps', 3000, 0), ('f_heads', 'Form', 'f_heads', 3000, 2)");
+                db.Exec("insert into MSysForms (FormName, ControlType, Name, Height) values ('f_gaps', 'Section', 'Detail', 3000), ('f_heads', 'Section', 'Detail', 300)");
+                db.Exec("insert into MSysForms (FormName, Parent, ControlType, Name, Caption, RowSource, ColumnWidths, SourceObject) values " +
+                    "('f_gaps', 'Detail', 'ComboBox', 'cbo_default', null, 'q_customer', '', null), " +
+                    "('f_gaps', 'Detail', 'ComboBox', 'cbo_wide', null, 'q_customer', '0;1440;1440;1440', null), " +
+                    "('f_gaps', 'Detail', 'SubForm', 'sub_heads', null, null, null, 'f_heads'), " +
+                    "('f_heads', 'Detail', 'Label', 'lbl_head', 'Head', null, null, null)");
+            }
+            string outDir = Path.Combine(dir, "gaps") + "/";
+
+            SampleFile.Run("-f", copy, "-w", copy, "-d", outDir, "--filter", "f_gaps");
+
+            JObject gaps = JObject.Parse(File.ReadAllText(outDir + "f_gaps.json"));
+            Assert.That((string)gaps["Source"], Is.Null);
+            JToken[] controls = gaps["Controls"].ToArray();
+            Assert.That(controls.Select(c => (string)c["Name"]), Is.EqualTo(new[] { "cbo_default", "cbo_wide", "sub_heads" }));
+            Assert.That(controls[0]["Columns"], Is.Empty);
+            Assert.That(controls[1]["Columns"].Select(c => (string)c["Field"]), Is.EqualTo(new[] { "customer_code", "customer_name", "" }));
+            Assert.That(controls[2]["Fields"], Is.Empty);
+        }
+
+        [Test]
         public void FilterExportsOnlyTheNamedForms()
         {
             string outDir = Path.Combine(dir, "filtered") + "/";

@@ -75,8 +75,16 @@ namespace AccessExport.Components
             else
             {
                 // Handlers write the response but need not close it; it is closed once they
-                // return.
-                this.processList[request.HttpMethod][path](context);
+                // return. A handler that throws gets a 500 instead of ending the process.
+                try
+                {
+                    this.processList[request.HttpMethod][path](context);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                    response.StatusCode = 500;
+                }
             }
             Console.WriteLine(String.Format("{0}:{1}", request.HttpMethod, request.Url));
             response.OutputStream.Close();

@@ -50,22 +50,21 @@ namespace AccessExport.Models
             };
 
             DataTable fields = Export.adb.Query($"select * from t_zzw_w03_query_field where efc_query_name='{Export.SqlValue(crl.RowSource)}' order by seq_no asc");
-            // ColumnWidths is a list of twips separated by ';'; an empty string makes ToInt32
-            // throw.
+            // ColumnWidths is a list of twips separated by ';'; an empty entry, as in the default
+            // empty list, gives no column.
             string[] widths = crl.ColumnWidths.Split(';');
             for (int i = 0; i < widths.Length; i++)
             {
-                int width = System.Convert.ToInt32(widths[i]);
+                int width = widths[i] == "" ? 0 : System.Convert.ToInt32(widths[i]);
                 // Zero-width columns are hidden and skipped, yet i still indexes the field rows by
                 // position.
                 if (width != 0)
                 {
                     width = Export.ToPixel(width);
                     string field = "";
-                    if (fields.Rows.Count > 0)
+                    // Width entries beyond the field rows get no field.
+                    if (i < fields.Rows.Count)
                     {
-                        // Throws when there are more width entries than field rows, unless there
-                        // are none at all.
                         field = fields.Rows[i]["field_name"].ToString();
                     }
 

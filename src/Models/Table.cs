@@ -40,14 +40,14 @@ namespace AccessExport.Models
                 Left = Export.ToPixel(crl.Left),
             };
 
-            // Throws if the subform's source object has no row in t_zzw_w05_form.
+            // A source object without a row in t_zzw_w05_form leaves these null, and EditMode false.
             DataRow info = Export.adb.FindOne($"select * from t_zzw_w05_form where form_name='{Export.SqlValue(crl.SourceObject)}'");
             // 数据来源
-            tab.Source = info["query_name"].ToString();
+            tab.Source = info?["query_name"].ToString();
             // 主关键字
-            tab.SourceField = info["key_field_name"].ToString();
+            tab.SourceField = info?["key_field_name"].ToString();
             // 编辑状态
-            tab.EditMode = info["edit_mode_sw"].ToString() == "True";
+            tab.EditMode = info?["edit_mode_sw"].ToString() == "True";
 
             // 字段跳转
             DataTable jumps = Export.adb.Query($"select * from t_zzw_w12_key_jump where main_form_name='{Export.SqlValue(crl.SourceObject)}'");
@@ -103,14 +103,14 @@ namespace AccessExport.Models
             int skip = 0;
 
             // 第一个控件是否是 checkBox
-            if (ctrls[0].ClassType == "CheckBox")
+            if (ctrls.Count > 0 && ctrls[0].ClassType == "CheckBox")
             {
                 tab.Select = true;
                 skip = 1;
             }
 
-            // The label count decides the columns; having fewer controls than labels throws.
-            for (int i = 0; i < labels.Count - skip; i++)
+            // The label count decides the columns; labels beyond the controls get none.
+            for (int i = 0; i < labels.Count - skip && i + skip < ctrls.Count; i++)
             {
                 TableField item = new TableField
                 {
