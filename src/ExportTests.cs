@@ -32,6 +32,21 @@ namespace AccessExport
             Directory.Delete(dir, true);
         }
 
+        string ChangedCopy(string name, params string[] statements)
+        {
+            string copy = Path.Combine(dir, name);
+            File.Copy(file, copy);
+            using (var db = new AccessDB(copy))
+            {
+                db.Open();
+                foreach (string sql in statements)
+                {
+                    db.Exec(sql);
+                }
+            }
+            return copy;
+        }
+
         JToken Control(string name)
         {
             return main["Controls"].Single(c => (string)c["Name"] == name);
@@ -40,14 +55,9 @@ namespace AccessExport
         [Test]
         public void WindowListFallsBackToFormNamesWithoutFormTable()
         {
-            string copy = Path.Combine(dir, "noforms.mdb");
-            File.Copy(file, copy);
-            using (var db = new AccessDB(copy))
-            {
-                db.Open();
-                db.Exec("drop table t_zzw_w05_form");
-                db.Exec("insert into MSysForms (FormName, ControlType, Name) values ('m_menu', 'Form', 'm_menu')");
-            }
+            string copy = ChangedCopy("noforms.mdb",
+                "drop table t_zzw_w05_form",
+                "insert into MSysForms (FormName, ControlType, Name) values ('m_menu', 'Form', 'm_menu')");
 
             string output = SampleFile.Run("-f", copy, "--windows");
 
@@ -136,19 +146,14 @@ namespace AccessExport
         [Test]
         public void FormsAndSubformsWithoutMetadataAndCombosWithoutMatchingWidthsAreExported()
         {
-            string copy = Path.Combine(dir, "gaps.mdb");
-            File.Copy(file, copy);
-            using (var db = new AccessDB(copy))
-            {
-                db.Open();
-                db.Exec("insert into MSysForms (FormName, ControlType, Name, Width, DefaultView) values ('f_gaps', 'Form', 'f_gaps', 3000, 0), ('f_heads', 'Form', 'f_heads', 3000, 2)");
-                db.Exec("insert into MSysForms (FormName, ControlType, Name, Height) values ('f_gaps', 'Section', 'Detail', 3000), ('f_heads', 'Section', 'Detail', 300)");
-                db.Exec("insert into MSysForms (FormName, Parent, ControlType, Name, Caption, RowSource, ColumnWidths, SourceObject) values " +
+            string copy = ChangedCopy("gaps.mdb",
+                "insert into MSysForms (FormName, ControlType, Name, Width, DefaultView) values ('f_gaps', 'Form', 'f_gaps', 3000, 0), ('f_heads', 'Form', 'f_heads', 3000, 2)",
+                "insert into MSysForms (FormName, ControlType, Name, Height) values ('f_gaps', 'Section', 'Detail', 3000), ('f_heads', 'Section', 'Detail', 300)",
+                "insert into MSysForms (FormName, Parent, ControlType, Name, Caption, RowSource, ColumnWidths, SourceObject) values " +
                     "('f_gaps', 'Detail', 'ComboBox', 'cbo_default', null, 'q_customer', '', null), " +
                     "('f_gaps', 'Detail', 'ComboBox', 'cbo_wide', null, 'q_customer', '0;1440;1440;1440', null), " +
                     "('f_gaps', 'Detail', 'SubForm', 'sub_heads', null, null, null, 'f_heads'), " +
                     "('f_heads', 'Detail', 'Label', 'lbl_head', 'Head', null, null, null)");
-            }
             string outDir = Path.Combine(dir, "gaps") + "/";
 
             SampleFile.Run("-f", copy, "-w", copy, "-d", outDir, "--filter", "f_gaps");
