@@ -45,7 +45,7 @@ namespace AccessExport.Models
                 Name = crl.Name,
                 Top = Export.ToPixel(crl.Top),
                 Left = Export.ToPixel(crl.Left),
-                Tag = (string)crl.Tag,
+                Tag = crl.Tag,
                 Source = crl.ControlSource,
                 TextAlign = Export.ToAlign(crl.TextAlign),
                 IsTextArea = crl.ScrollBars != 0,
