@@ -46,8 +46,7 @@ namespace AccessExport.Components
             // first requests the pool's slow thread growth.
             System.Threading.ThreadPool.SetMaxThreads(1000, 1000);
             System.Threading.ThreadPool.SetMinThreads(10, 10);
-            int running = 1;
-            while (running == 1)
+            while (true)
             {
                 System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(ProcessHandler),listener.GetContext());
             }
